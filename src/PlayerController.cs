@@ -82,6 +82,9 @@ public class PlayerController : MonoBehaviour
 
     private bool zoomHotkeysEnabled;
 
+    // Mouse look stays on from one M press to the next.
+    private bool useMouse;
+
     private bool savedPausedState;
 
     private bool savedDiegeticMenuState;
@@ -590,7 +593,6 @@ public class PlayerController : MonoBehaviour
         pressedStart = false;
         submitButtonDown = false;
         submitButtonUp = false;
-        bool useMouse = false;
         bool dpad = false;
         switch (Application.platform)
         {
