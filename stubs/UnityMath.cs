@@ -171,8 +171,6 @@ namespace UnityEngine
 
         public static float Abs(float f) => MathF.Abs(f);
 
-        public static float Clamp01(float f) => MathF.Max(0, MathF.Min(1, f));
-
         public static bool Approximately(float a, float b)
         {
             return MathF.Abs(b - a) < MathF.Max(1E-06f * MathF.Max(MathF.Abs(a), MathF.Abs(b)), float.Epsilon * 8);
