@@ -168,10 +168,6 @@ namespace Valve.VR
     public struct VREvent_t
     {
         public uint eventType;
-
-        public uint trackedDeviceIndex;
-
-        public float eventAgeSeconds;
     }
 
     public class CVRSystem

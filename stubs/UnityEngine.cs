@@ -132,7 +132,7 @@ namespace UnityEngine
                 }
             }
             scenes[index].build();
-            SceneManager.Loaded(new Scene(index, scenes[index].name));
+            SceneManager.Loaded(new Scene(index));
         }
 
         // Forgets every object, scene, input and setting, without messages, for a new run.
@@ -301,21 +301,17 @@ namespace UnityEngine.SceneManagement
 {
     public struct Scene
     {
-        public Scene(int buildIndex, string name)
+        public Scene(int buildIndex)
         {
             this.buildIndex = buildIndex;
-            this.name = name;
         }
 
         public int buildIndex { get; }
-
-        public string name { get; }
     }
 
     public enum LoadSceneMode
     {
-        Single,
-        Additive
+        Single
     }
 
     public static class SceneManager
