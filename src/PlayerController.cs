@@ -1647,7 +1647,7 @@ public class PlayerController : MonoBehaviour
         // Hold activation back so the scene switches only after loading has reached 90 percent,
         // the point at which Unity pauses until activation is allowed.
         loadingOperation.allowSceneActivation = false;
-        while (true)
+        while (!loadingOperation.isDone)
         {
             // setting to true will activate scene after it loads
             if (!loadingOperation.isDone && loadingOperation.progress >= 0.9f)
