@@ -360,8 +360,8 @@ public class PlayerController : MonoBehaviour
             if (!Mathf.Approximately(dpadAxis.y, 0.0f))
             {
                 // Dpad values are scaled down before use. In the startup scene a full dpad press
-                // of 1 changes the time scale by 0.01 per frame, through hapticPulseInterval.
-                startupAnimationManager.AdjustTimeScale(dpadAxis.y * hapticPulseInterval);
+                // of 1 changes the time scale by 0.01 per frame.
+                startupAnimationManager.AdjustTimeScale(dpadAxis.y * 0.01f);
             }
 
             if (pressedX)
@@ -382,14 +382,14 @@ public class PlayerController : MonoBehaviour
             if (!Mathf.Approximately(dpadAxis.x, 0.0f))
             {
                 // Scrubbing uses 0.15 per frame at full deflection, and fine playback speed uses
-                // 0.1 through ovrHapticTimerDuration.
+                // 0.1.
                 interfaceManager.ModifyCurrentTime(dpadAxis.x * 0.15f);
             }
 
             // finely adjust playback speed
             if (!Mathf.Approximately(dpadAxis.y, 0.0f))
             {
-                interfaceManager.ModifyFinePlaybackSpeed(dpadAxis.y * ovrHapticTimerDuration);
+                interfaceManager.ModifyFinePlaybackSpeed(dpadAxis.y * 0.1f);
             }
 
             // toggle time pause
@@ -445,7 +445,7 @@ public class PlayerController : MonoBehaviour
             {
                 // Zoom changes the scale by 0.01 times the combined trigger or key value per
                 // frame.
-                interfaceManager.ModifyBelleIIScaleAbsolute(zoom * hapticPulseInterval);
+                interfaceManager.ModifyBelleIIScaleAbsolute(zoom * 0.01f);
             }
             // press Shift+Backspace to toggle logos off/on
             if (pressedShiftBackspace && cubeWallLogos)
@@ -789,9 +789,8 @@ public class PlayerController : MonoBehaviour
         else
         {
             // Hysteresis for trigger-as-submit: a press counts above 0.9 and a release below 0.1,
-            // so a trigger sitting at the threshold does not chatter. The 0.1 value comes from
-            // ovrHapticTimerDuration.
-            if (xboxLeftTriggerPressed && leftTrigger < ovrHapticTimerDuration)
+            // so a trigger sitting at the threshold does not chatter.
+            if (xboxLeftTriggerPressed && leftTrigger < 0.1f)
             {
                 xboxLeftTriggerPressed = false;
                 submitButtonUp = true;
@@ -801,7 +800,7 @@ public class PlayerController : MonoBehaviour
                 xboxLeftTriggerPressed = true;
                 submitButtonDown = true;
             }
-            if (xboxRightTriggerPressed && rightTrigger < ovrHapticTimerDuration)
+            if (xboxRightTriggerPressed && rightTrigger < 0.1f)
             {
                 xboxRightTriggerPressed = false;
                 submitButtonUp = true;
