@@ -533,14 +533,13 @@ public class PlayerController : MonoBehaviour
 
         // Squaring each stick value while keeping its sign gives finer control near the centre.
         // For example, 0.5 becomes 0.25 and -1 stays -1.
-        float moveFwd = (leftAxis.x * Mathf.Abs(leftAxis.x));
-        float moveRight = (leftAxis.y * Mathf.Abs(leftAxis.y));
+        float moveRight = (leftAxis.x * Mathf.Abs(leftAxis.x));
+        float moveFwd = (leftAxis.y * Mathf.Abs(leftAxis.y));
         float moveUp = (rightAxis.y * Mathf.Abs(rightAxis.y));
 
-        // The left stick's y drives forward and its x drives sideways. The local names moveFwd and
-        // moveRight are the other way round, so go by the vectors used here.
-        moveThrottle += facing * (moveRight * moveAcceleration * Vector3.forward);
-        moveThrottle += facing * (moveFwd * moveAcceleration * Vector3.right);
+        // The left stick's y drives forward and its x drives sideways.
+        moveThrottle += facing * (moveFwd * moveAcceleration * Vector3.forward);
+        moveThrottle += facing * (moveRight * moveAcceleration * Vector3.right);
         // The right stick's y moves the player straight up or down, so flight is free in all three
         // axes.
         moveThrottle += facing * (moveUp * moveAcceleration * Vector3.up);
