@@ -1022,34 +1022,34 @@ public class PlayerController : MonoBehaviour
         // handle vive controller input
         if (viveHeadset)
         {
-            int i = SteamVR_Controller.GetDeviceIndex(SteamVR_Controller.DeviceRelation.Leftmost, Valve.VR.ETrackedDeviceClass.Controller, 0);
-            int j = SteamVR_Controller.GetDeviceIndex(SteamVR_Controller.DeviceRelation.Rightmost, Valve.VR.ETrackedDeviceClass.Controller, 0);
-            bool isTrackpadTouchPressed = false;
-            bool isTrackpadTouchPressed1 = false;
+            int leftIndex = SteamVR_Controller.GetDeviceIndex(SteamVR_Controller.DeviceRelation.Leftmost, Valve.VR.ETrackedDeviceClass.Controller, 0);
+            int rightIndex = SteamVR_Controller.GetDeviceIndex(SteamVR_Controller.DeviceRelation.Rightmost, Valve.VR.ETrackedDeviceClass.Controller, 0);
+            bool isLeftGripPressed = false;
+            bool isRightGripPressed = false;
             // Each controller is used only when SteamVR reports a valid index for it, meaning the
             // index is not negative. Either hand may be missing.
-            if (i >= 0)
+            if (leftIndex >= 0)
             {
                 pressedX = false;
                 leftAxis = Vector2.zero;
                 rightAxis = Vector2.zero;
-                leftController = SteamVR_Controller.Input(i);
+                leftController = SteamVR_Controller.Input(leftIndex);
                 // The grip button on either controller acts as a modifier. It turns the touchpad
                 // into hotkeys and the second axis into zoom.
-                isTrackpadTouchPressed = leftController.GetPress(SteamVR_Controller.ButtonMask.Grip);
+                isLeftGripPressed = leftController.GetPress(SteamVR_Controller.ButtonMask.Grip);
             }
-            if (j >= 0)
+            if (rightIndex >= 0)
             {
                 pressedX = false;
                 leftAxis = Vector2.zero;
                 rightAxis = Vector2.zero;
-                rightController = SteamVR_Controller.Input(j);
-                isTrackpadTouchPressed1 = rightController.GetPress(SteamVR_Controller.ButtonMask.Grip);
+                rightController = SteamVR_Controller.Input(rightIndex);
+                isRightGripPressed = rightController.GetPress(SteamVR_Controller.ButtonMask.Grip);
             }
-            if (i >= 0)
+            if (leftIndex >= 0)
             {
                 pressedBack = leftController.GetPressDown(SteamVR_Controller.ButtonMask.ApplicationMenu);
-                if (isTrackpadTouchPressed || isTrackpadTouchPressed1)
+                if (isLeftGripPressed || isRightGripPressed)
                 {
                     // While a grip is held, the left axis-1 x value zooms out and the right one
                     // zooms in.
@@ -1065,7 +1065,7 @@ public class PlayerController : MonoBehaviour
                         else if (hapticPulseCountdown <= 0)
                         {
                             hapticPulseCountdown = hapticPulseInterval;
-                            SteamVR_Controller.Input(i).TriggerHapticPulse(50, Valve.VR.EVRButtonId.k_EButton_ApplicationMenu);
+                            SteamVR_Controller.Input(leftIndex).TriggerHapticPulse(50, Valve.VR.EVRButtonId.k_EButton_ApplicationMenu);
                         }
                     }
                 }
@@ -1078,7 +1078,7 @@ public class PlayerController : MonoBehaviour
                 {
                     leftAxis = leftController.GetAxis(Valve.VR.EVRButtonId.k_EButton_Axis0);
                     // hotkeys
-                    if (isTrackpadTouchPressed || isTrackpadTouchPressed1)
+                    if (isLeftGripPressed || isRightGripPressed)
                     {
                         // Left touchpad hotkeys use a small dead zone of radius 0.1 and need a 1.5
                         // to 1 dominance to count as dpad input.
@@ -1100,10 +1100,10 @@ public class PlayerController : MonoBehaviour
                     }
                 }
             }
-            if (j >= 0)
+            if (rightIndex >= 0)
             {
                 pressedStart = rightController.GetPressDown(SteamVR_Controller.ButtonMask.ApplicationMenu);
-                if (isTrackpadTouchPressed || isTrackpadTouchPressed1)
+                if (isLeftGripPressed || isRightGripPressed)
                 {
                     float zoomFactor = rightController.GetAxis(Valve.VR.EVRButtonId.k_EButton_Axis1).x;
                     if (zoomFactor != 0)
@@ -1117,7 +1117,7 @@ public class PlayerController : MonoBehaviour
                         else if (hapticPulseCountdown <= 0)
                         {
                             hapticPulseCountdown = hapticPulseInterval;
-                            SteamVR_Controller.Input(j).TriggerHapticPulse(50, Valve.VR.EVRButtonId.k_EButton_ApplicationMenu);
+                            SteamVR_Controller.Input(rightIndex).TriggerHapticPulse(50, Valve.VR.EVRButtonId.k_EButton_ApplicationMenu);
                         }
                     }
                 }
@@ -1130,7 +1130,7 @@ public class PlayerController : MonoBehaviour
                 {
                     rightAxis = rightController.GetAxis(Valve.VR.EVRButtonId.k_EButton_Axis0);
                     // hotkeys
-                    if (isTrackpadTouchPressed || isTrackpadTouchPressed1)
+                    if (isLeftGripPressed || isRightGripPressed)
                     {
                         if (rightController.GetPressDown(SteamVR_Controller.ButtonMask.Touchpad))
                         {
@@ -1173,7 +1173,7 @@ public class PlayerController : MonoBehaviour
                 }
                 if (rightController.GetPressUp(SteamVR_Controller.ButtonMask.Touchpad))
                 {
-                    if (isTrackpadTouchPressed || isTrackpadTouchPressed1)
+                    if (isLeftGripPressed || isRightGripPressed)
                     {
                         // Read the touch position on release so the submit release pairs with the
                         // press made by a downward swipe or a centre click.
