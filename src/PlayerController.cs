@@ -967,24 +967,22 @@ public class PlayerController : MonoBehaviour
                 if (OVRInput.Get(OVRInput.RawTouch.LThumbRest, OVRInput.Controller.Active) ||
                     OVRInput.Get(OVRInput.RawTouch.RThumbRest, OVRInput.Controller.Active))
                 {
-                    // These locals hide the trigger fields, so the gamepad trigger values above
-                    // are left unchanged.
-                    float leftTrigger = OVRInput.Get(OVRInput.RawAxis1D.LIndexTrigger, OVRInput.Controller.Active);
-                    float rightTrigger = OVRInput.Get(OVRInput.RawAxis1D.RIndexTrigger, OVRInput.Controller.Active);
+                    float leftIndexTrigger = OVRInput.Get(OVRInput.RawAxis1D.LIndexTrigger, OVRInput.Controller.Active);
+                    float rightIndexTrigger = OVRInput.Get(OVRInput.RawAxis1D.RIndexTrigger, OVRInput.Controller.Active);
                     if (zoomHotkeysEnabled)
                     {
-                        zoom -= leftTrigger;
-                        zoom += rightTrigger;
+                        zoom -= leftIndexTrigger;
+                        zoom += rightIndexTrigger;
                     }
                     // haptic zoom
                     else if (vibration != null && hapticPulseCountdown <= 0)
                     {
                         hapticPulseCountdown = hapticPulseInterval;
-                        if (!Mathf.Approximately(leftTrigger, 0.0f))
+                        if (!Mathf.Approximately(leftIndexTrigger, 0.0f))
                         {
                             OVRHaptics.LeftChannel.Preempt(vibration);
                         }
-                        if (!Mathf.Approximately(rightTrigger, 0.0f))
+                        if (!Mathf.Approximately(rightIndexTrigger, 0.0f))
                         {
                             OVRHaptics.RightChannel.Preempt(vibration);
                         }
