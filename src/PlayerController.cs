@@ -1305,10 +1305,10 @@ public class PlayerController : MonoBehaviour
         }
         // The base rate for key-driven rotation. Shift scales it and the axes by 1.25 and Control
         // by 0.5, and with both held the factors multiply to 0.625.
-        float mouseMinimum = 0.5f;
+        float keyRotationRate = 0.5f;
         if (shift)
         {
-            mouseMinimum *= 1.25f;
+            keyRotationRate *= 1.25f;
             zoom *= 1.25f;
             leftAxis *= 1.25f;
             rightAxis *= 1.25f;
@@ -1316,7 +1316,7 @@ public class PlayerController : MonoBehaviour
         }
         if (control)
         {
-            mouseMinimum *= 0.5f;
+            keyRotationRate *= 0.5f;
             zoom *= 0.5f;
             leftAxis *= 0.5f;
             rightAxis *= 0.5f;
@@ -1324,19 +1324,19 @@ public class PlayerController : MonoBehaviour
         }
         if (Input.GetKey(KeyCode.Q))
         {
-            horizontalRotation = -mouseMinimum;
+            horizontalRotation = -keyRotationRate;
         }
         if (Input.GetKey(KeyCode.E))
         {
-            horizontalRotation = mouseMinimum;
+            horizontalRotation = keyRotationRate;
         }
         if (Input.GetKey(KeyCode.R))
         {
-            verticalRotation = -mouseMinimum;
+            verticalRotation = -keyRotationRate;
         }
         if (Input.GetKey(KeyCode.F))
         {
-            verticalRotation = mouseMinimum;
+            verticalRotation = keyRotationRate;
         }
         if (Input.GetKeyDown(KeyCode.M))
         {
