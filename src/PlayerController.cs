@@ -500,14 +500,14 @@ public class PlayerController : MonoBehaviour
 
             // This is where the player would be if the move were unobstructed. Compare it with
             // where the CharacterController actually left the transform.
-            Vector3 oldPos = transform.localPosition + motion;
+            Vector3 expectedPos = transform.localPosition + motion;
             charController.Move(motion);
             Vector3 newPos = transform.localPosition;
 
-            if (oldPos != newPos)
+            if (expectedPos != newPos)
             {
                 // Collides with the world!
-                moveThrottle += (newPos - oldPos) / moveInterval;
+                moveThrottle += (newPos - expectedPos) / moveInterval;
             }
         }
     }
