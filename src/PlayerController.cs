@@ -185,7 +185,7 @@ public class PlayerController : MonoBehaviour
             // Fetch the CharacterController component
             charController = gameObject.GetComponent<CharacterController>();
 
-            CameraRig rig = gameObject.GetComponentInChildren(typeof(CameraRig)) as CameraRig;
+            CameraRig rig = gameObject.GetComponentInChildren<CameraRig>();
             // The body yaw is updated whenever the rig updates its anchors, so it follows the
             // headset even when no other input is given.
             rig.UpdatedAnchors += UpdateTransform;
