@@ -1646,7 +1646,7 @@ public class PlayerController : MonoBehaviour
         while (!loadingOperation.isDone)
         {
             // setting to true will activate scene after it loads
-            if (!loadingOperation.isDone && loadingOperation.progress >= 0.9f)
+            if (loadingOperation.progress >= 0.9f)
             {
                 loadingOperation.allowSceneActivation = true;
             }
